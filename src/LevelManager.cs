@@ -13,8 +13,8 @@ public class LevelManager
     public FloorMonoObject[] FloorPlanList;
     private LevelObject _levelObject;
     /// <summary>
-    /// Set from the row count, so it is the stride between rows in FloorPlanList; _ySize is the
-    /// number of cells in the first row.
+    /// _xSize is the number of cells in the first row, so it is the stride between rows in
+    /// FloorPlanList; _ySize is the row count.
     /// </summary>
     public int _xSize;
     public int _ySize;
@@ -195,8 +195,8 @@ public class LevelManager
          // A layout with one line or none leaves the previous grid and sizes as they were.
          if (rows.Length <= 1) return;
 
-         _xSize = rows.Length;
-         _ySize = Regex.Split(rows[0], Data.SPLIT_RE).Length;
+         _xSize = Regex.Split(rows[0], Data.SPLIT_RE).Length;
+         _ySize = rows.Length;
 
          FloorPlanList = new FloorMonoObject[_xSize * _ySize];
          _parentGameObject = new GameObject("FloorParentObject");
@@ -218,11 +218,9 @@ public class LevelManager
                  Data.FloorType type;
                  if (System.Enum.TryParse(currentType, out type))
                  {
-                     // i * rows.Length + j equals Convert2DArrayToArrayIndex(j, i), since _xSize
-                     // is rows.Length.
-                     FloorPlanList[i * rows.Length + j] = GameObject.Instantiate(_floorGameObject).GetComponent<FloorMonoObject>();
-                     FloorPlanList[i * rows.Length + j].transform.parent = _parentGameObject.transform;
-                     FloorPlanList[i * rows.Length + j].Setup(type, (j, i));
+                     FloorPlanList[Convert2DArrayToArrayIndex(j, i)] = GameObject.Instantiate(_floorGameObject).GetComponent<FloorMonoObject>();
+                     FloorPlanList[Convert2DArrayToArrayIndex(j, i)].transform.parent = _parentGameObject.transform;
+                     FloorPlanList[Convert2DArrayToArrayIndex(j, i)].Setup(type, (j, i));
 
                      if (type == Data.FloorType.Goal)
                      {

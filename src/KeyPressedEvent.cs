@@ -1,0 +1,9 @@
+public class KeyPressedEvent
+{
+    public bool IsInSyncPressed;
+
+    public KeyPressedEvent(bool isInSyncPressed)
+    {
+        IsInSyncPressed = isInSyncPressed;
+    }
+}
