@@ -31,8 +31,8 @@ namespace UnityEngine
             Time.time = time;
             Input.HeldBefore = Input.Held;
             Input.Held = new HashSet<KeyCode>(keysHeld);
-            var behaviours = Object.FindObjectsOfType<MonoBehaviour>();
-            foreach (var behaviour in behaviours.Where(behaviour => Object.FindObjectsOfType<MonoBehaviour>().Contains(behaviour)))
+            // A behaviour destroyed by an earlier Update in this frame is skipped.
+            foreach (var behaviour in Object.Live.ToArray().Where(Object.Live.Contains))
             {
                 behaviour.Send("Update");
             }

@@ -10,7 +10,7 @@ namespace UnityEngine
 {
     public class Object
     {
-        private static readonly List<MonoBehaviour> _live = new List<MonoBehaviour>();
+        internal static readonly List<MonoBehaviour> Live = new List<MonoBehaviour>();
 
         public string name;
 
@@ -49,9 +49,9 @@ namespace UnityEngine
         {
             if (obj is GameObject gameObject)
             {
-                foreach (var behaviour in _live.Where(behaviour => behaviour.gameObject == gameObject).ToArray())
+                foreach (var behaviour in Live.Where(behaviour => behaviour.gameObject == gameObject).ToArray())
                 {
-                    _live.Remove(behaviour);
+                    Live.Remove(behaviour);
                     behaviour.Send("OnDestroy");
                 }
                 foreach (Transform child in gameObject.transform)
@@ -63,12 +63,7 @@ namespace UnityEngine
 
         public static T[] FindObjectsOfType<T>() where T : Object
         {
-            return _live.OfType<T>().ToArray();
-        }
-
-        internal static void AddLive(MonoBehaviour behaviour)
-        {
-            _live.Add(behaviour);
+            return Live.OfType<T>().ToArray();
         }
     }
 
@@ -109,7 +104,7 @@ namespace UnityEngine
             }
             if (component is MonoBehaviour behaviour)
             {
-                AddLive(behaviour);
+                Live.Add(behaviour);
                 behaviour.Send("Awake");
             }
             return component;
