@@ -66,6 +66,9 @@ public class GameTests : IDisposable
         Assert.Contains("LevelManager:: Wrong Color", Press(OnBeat, KeyCode.D));
         Assert.True(IsOccupied(2, 0) && IsOccupied(4, 0));
         Assert.False(IsOccupied(0, 0));
+        Press(OnBeat, KeyCode.S);
+        Assert.Contains("White player on Grey floor at (2, 2)", Press(OnBeat, KeyCode.S));
+        Assert.Equal("", Press(OnBeat, KeyCode.S));
     }
 
     [Fact]
