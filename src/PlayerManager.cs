@@ -1,6 +1,4 @@
 using UnityEngine;
-using float4 = UnityEngine.Vector4;
-using Vector2 = UnityEngine.Vector2;
 
 /// <summary>
 /// Owns the white, black and merged player objects. Turns movement input into grid steps and

@@ -1,5 +1,4 @@
 using UnityEngine;
-using float4 = UnityEngine.Vector4;
 
 public class PlayerMonoObject : MonoBehaviour
 {

@@ -15,12 +15,4 @@ namespace UnityEngine
         public static Vector3 operator *(Vector3 a, float d) => new Vector3(a.x * d, a.y * d, a.z * d);
         public static Vector3 operator /(Vector3 a, float d) => new Vector3(a.x / d, a.y / d, a.z / d);
     }
-
-    public struct Vector2
-    {
-    }
-
-    public struct Vector4
-    {
-    }
 }
