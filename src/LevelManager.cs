@@ -241,7 +241,7 @@ public class LevelManager
 
         var baseObject = GameObject.Instantiate(_base, _parentGameObject.transform, true);
 
-        var vectAverage = new Vector3(0, 0, 0);
+        var vectAverage = Vector3.zero;
         // The base is centred under the average position of every child of the floor parent,
         // itself included, and dropped to y = -10.
         vectAverage = _parentGameObject.transform.Cast<Transform>().Aggregate(vectAverage, (current, child) => current + child.position);
