@@ -216,7 +216,7 @@ public class LevelManager
                  }
 
                  Data.FloorType type;
-                 if (System.Enum.TryParse(currentType, out type))
+                 if (Enum.TryParse(currentType, out type))
                  {
                      FloorPlanList[Convert2DArrayToArrayIndex(j, i)] = GameObject.Instantiate(_floorGameObject).GetComponent<FloorMonoObject>();
                      FloorPlanList[Convert2DArrayToArrayIndex(j, i)].transform.parent = _parentGameObject.transform;
