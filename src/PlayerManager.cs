@@ -286,16 +286,16 @@ public class PlayerManager
         {
             if (evt != null)
             {
-                if (_levelManager.CheckIsMoveAvailable(this._whitePlayer, newCoordinates, evt.IsInSyncPressed))
+                if (_levelManager.CheckIsMoveAvailable(_whitePlayer, newCoordinates, evt.IsInSyncPressed))
                 {
-                    this._whitePlayer.UpdateCoordinates(newCoordinates);
-                    this._MovePlayer(this._whitePlayer, this._whitePlayer.IndexCoordinates);
+                    _whitePlayer.UpdateCoordinates(newCoordinates);
+                    _MovePlayer(_whitePlayer, _whitePlayer.IndexCoordinates);
                 }
 
-                if (_levelManager.CheckIsMoveAvailable(this._blackPlayer, newCoordinates, evt.IsInSyncPressed))
+                if (_levelManager.CheckIsMoveAvailable(_blackPlayer, newCoordinates, evt.IsInSyncPressed))
                 {
-                    this._blackPlayer.UpdateCoordinates(newCoordinates);
-                    this._MovePlayer(this._blackPlayer, this._blackPlayer.IndexCoordinates);
+                    _blackPlayer.UpdateCoordinates(newCoordinates);
+                    _MovePlayer(_blackPlayer, _blackPlayer.IndexCoordinates);
                 }
             }
         }
